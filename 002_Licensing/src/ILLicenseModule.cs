@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+internal class ILLicenseModule
+{
+    public ILLicenseModule()
+    {
+    }
+}
