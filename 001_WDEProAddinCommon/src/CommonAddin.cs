@@ -46,8 +46,8 @@ namespace WDEPro.Addin.Common
             }
             workingDirectory = fi.DirectoryName;
             // The result file sits beside the input, e.g. C:\data\keys.txt gives
-            // C:\data\keys.Result.txt.
-            OutputFile = Path.Combine(workingDirectory, string.Format(@"{0}.Result{1}", fi.Name.Replace(fi.Extension, ""), fi.Extension));
+            // C:\data\keys.Result.txt, and C:\data\keywords gives C:\data\keywords.Result.
+            OutputFile = Path.Combine(workingDirectory, string.Format(@"{0}.Result{1}", Path.GetFileNameWithoutExtension(fi.Name), fi.Extension));
             try 
 	        {
                 // Empties any earlier result file and proves the folder is writable before any
