@@ -131,7 +131,7 @@ namespace Licensing
 						{
 							// A buffer of 260 characters matches the classic Windows path limit.
 							StringBuilder stringBuilder = new StringBuilder(260);
-							MarfUYFX1v(IntPtr.Zero, stringBuilder, stringBuilder.Capacity);
+							GetModuleFileName(IntPtr.Zero, stringBuilder, stringBuilder.Capacity);
 							MachineId = Path.GetFullPath(stringBuilder.ToString());
 						}
 						catch

@@ -10,13 +10,13 @@ namespace Licensing
         {
             lock (InitLock)
             {
-                if (applyStoredFlags && LicenseEmail != null && LicenseEmail.Length >= 29) LoadComponentFlags(LicenseEmail, includeId1, includeId2, includeId3, includeId4, includeId5, includeId6);
+                if (applyStoredFlags && LicenseEmail != null && LicenseEmail.Length >= 29) ComposeKeyFromText(LicenseEmail, includeId1, includeId2, includeId3, includeId4, includeId5, includeId6);
 
                 string key = "";
 
                 if (includeId5)
                 {
-                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetHardwareId5()));
+                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetBaseboardSerial()));
                     key = hash[3].ToString(StringResources.CryptoHelpers.GetString(7860));
                     key += hash[11].ToString(StringResources.CryptoHelpers.GetString(7860)) + StringResources.CryptoHelpers.GetString(4528);
                 }
@@ -24,7 +24,7 @@ namespace Licensing
 
                 if (includeId1)
                 {
-                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetHardwareId1()));
+                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetBiosSerialNumber()));
                     key += hash[3].ToString(StringResources.CryptoHelpers.GetString(7860));
                     key += hash[11].ToString(StringResources.CryptoHelpers.GetString(7860)) + StringResources.CryptoHelpers.GetString(4528);
                 }
@@ -38,7 +38,7 @@ namespace Licensing
 
                 if (includeId2)
                 {
-                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetHardwareId2()));
+                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetVolumeSerial()));
                     key += hash[3].ToString(StringResources.CryptoHelpers.GetString(7860));
                     key += hash[11].ToString(StringResources.CryptoHelpers.GetString(7860)) + StringResources.CryptoHelpers.GetString(4528);
                 }
@@ -52,7 +52,7 @@ namespace Licensing
 
                 if (includeId3)
                 {
-                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetHardwareId3()));
+                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetProcessorId()));
                     key += hash[3].ToString(StringResources.CryptoHelpers.GetString(7860));
                     key += hash[11].ToString(StringResources.CryptoHelpers.GetString(7860)) + StringResources.CryptoHelpers.GetString(4528);
                 }
@@ -65,7 +65,7 @@ namespace Licensing
 
                 if (includeId4)
                 {
-                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetHardwareId4()));
+                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetDiskModel()));
                     key += hash[3].ToString(StringResources.CryptoHelpers.GetString(7860));
                     key += hash[11].ToString(StringResources.CryptoHelpers.GetString(7860)) + StringResources.CryptoHelpers.GetString(4528);
                 }
@@ -78,7 +78,7 @@ namespace Licensing
 
                 if (includeId6)
                 {
-                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetHardwareId6()));
+                    byte[] hash = StringResources.CryptoHelpers.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetSystemUuid()));
                     key += hash[3].ToString(StringResources.CryptoHelpers.GetString(7860));
                     key += hash[11].ToString(StringResources.CryptoHelpers.GetString(7860));
                 }
@@ -141,21 +141,21 @@ namespace Licensing
             {
                 try
                 {
-                    CompanyName = GetHardwareId3();
+                    CompanyName = GetProcessorId();
                 }
                 catch
                 {
 
                     try
                     {
-                        CompanyName = GetHardwareId7();
+                        CompanyName = GetPrimaryMacAddress();
                     }
                     catch
                     {
 
                         try
                         {
-                            CompanyName = GetHardwareId1();
+                            CompanyName = GetBiosSerialNumber();
                         }
                         catch
                         {
@@ -191,7 +191,7 @@ namespace Licensing
         {
             try
             {
-                return ComputeCheckValueCore(third, first, second);
+                return WriteBytesToDevice(third, first, second);
             }
             catch
             {

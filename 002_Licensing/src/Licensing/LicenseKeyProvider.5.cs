@@ -104,7 +104,7 @@ namespace Licensing
 
 		private static string GetVolumeSerial()
 		{
-			if (!cFynkD848N)
+			if (!UseProxy)
 			{
 				try
 				{
@@ -132,7 +132,7 @@ namespace Licensing
 					}
 					ProxyHost = mbSN;
 				}
-				catch { } cFynkD848N = true;
+				catch { } UseProxy = true;
 			}
 			if (ProxyHost == string.Empty) { ProxyHost = ""; }
 			return ProxyHost;
@@ -229,7 +229,7 @@ namespace Licensing
 			return Nonce;
 		}
 
-		private static string GetSystemUuid(){ if (!sjinMTHtld) {try { sjinMTHtld = true; LockReason = QueryWmiProperty(StringResources.CryptoHelpers.v0kIkNYqPh(8756), StringResources.CryptoHelpers.v0kIkNYqPh(8216));} catch { LockReason = ""; }} return LockReason;}
+		private static string GetSystemUuid(){ if (!IsBlocked) {try { IsBlocked = true; LockReason = QueryWmiProperty(StringResources.CryptoHelpers.v0kIkNYqPh(8756), StringResources.CryptoHelpers.v0kIkNYqPh(8216));} catch { LockReason = ""; }} return LockReason;}
 
 		private static string GetDriveSerial()
 		{

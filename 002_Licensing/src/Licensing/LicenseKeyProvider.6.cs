@@ -40,7 +40,7 @@ namespace Licensing
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText28)
                             this.UserCount = this.ParseInt(v[w * 2 + 1]);
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText29)
-                            this.v4eubaO9xe = this.ParseInt(v[w * 2 + 1]);
+                            this.UsedDays = this.ParseInt(v[w * 2 + 1]);
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText30)
                             this.Revision = this.ParseInt(v[w * 2 + 1]);
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText31)
@@ -48,8 +48,8 @@ namespace Licensing
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText32)
                             this.IssueDate = this.ParseDate(v[w * 2 + 1]);
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText33)
-                            this.B1JukmprHE = this.ParseDate(v[w * 2 + 1]);
-                        else if (v[w * 2] == LicenseKeyProvider.LicensePaths.FFqum7H1RV)
+                            this.LastRunDate = this.ParseDate(v[w * 2 + 1]);
+                        else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText35)
                             this.LastCheckDate = this.ParseDate(v[w * 2 + 1]);
                         else if (v[w * 2] == LicenseKeyProvider.LicensePaths.LookupText36)
                             this.IsPerpetual = this.ParseBool(v[w * 2 + 1]);
@@ -111,7 +111,7 @@ namespace Licensing
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText28);
                 this.AppendValue(this.UserCount);
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText29);
-                this.AppendValue(this.v4eubaO9xe);
+                this.AppendValue(this.UsedDays);
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText30);
                 this.AppendValue(this.Revision);
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText31);
@@ -119,8 +119,8 @@ namespace Licensing
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText32);
                 this.AppendValue(this.IssueDate);
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText33);
-                this.AppendValue(this.B1JukmprHE);
-                this.AppendKey(LicenseKeyProvider.LicensePaths.FFqum7H1RV);
+                this.AppendValue(this.LastRunDate);
+                this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText35);
                 this.AppendValue(this.LastCheckDate);
                 this.AppendKey(LicenseKeyProvider.LicensePaths.LookupText36);
                 this.AppendValue(this.IsPerpetual);

@@ -257,12 +257,12 @@ namespace Licensing
         /// Limit counters for the expiry checkers. Each checker instance adds at most 1 to
         /// CurrentCount, guarded by its own HasCounted flag.
         /// </summary>
-        class LicenseCounters
+        internal class LicenseCounters
         {
             internal int MaxCount;
             internal int CurrentCount;
         }
-        class ExpiryWatcher
+        internal class ExpiryWatcher
         {
             internal static ExpiryWatcher Instance;
             internal Timer Timer;
@@ -319,10 +319,10 @@ namespace Licensing
                             if (Policy.UseEncryption)
                             {
                                 // The main window is disabled while the expiry message is up.
-                                try { SetWindowEnabled(Process.GetCurrentProcess().MainWindowHandle, false); }
+                                try { EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false); }
                                 catch { }
                             }
-                            string message = Policy.LimitMessage;
+                            string message = Policy.ExitMessage;
                             ShowMessage(message);
                         }
                         if (Policy.UseEncryption)
@@ -422,7 +422,7 @@ namespace Licensing
                                         if (IsRegistered)
                                             ShutdownTimer.Timer = new Timer(new ShutdownTimer().Shutdown, null, ExpiryDays, 30000);
 
-                                        try { SetWindowEnabled(Process.GetCurrentProcess().MainWindowHandle, false); }
+                                        try { EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false); }
                                         catch { }
                                     }
                                     ShowMessage(message);
@@ -444,7 +444,7 @@ namespace Licensing
                 }
             }
         }
-        class DateExpiryChecker
+        internal class DateExpiryChecker
         {
             internal static DateExpiryChecker Instance;
             internal Timer Timer;
@@ -526,14 +526,14 @@ namespace Licensing
 
                                     string message = Policy.TrialMessage;
                                     message = message.Replace(LicensePaths.LookupText15, State.UsedDays.ToString());
-                                    message = message.Replace(LicensePaths.LookupTextLimit, Policy.ExpiryWarningDays.ToString());
+                                    message = message.Replace(LicensePaths.LookupText17, Policy.ExpiryWarningDays.ToString());
                                     message = message.Replace(LicensePaths.LookupText16, remainingDays.ToString());
                                     if (Policy.UseEncryption)
                                     {
                                         if (IsRegistered)
                                             ShutdownTimer.Timer = new Timer(new ShutdownTimer().Shutdown, null, ExpiryDays, 30000);
 
-                                        try { SetWindowEnabled(Process.GetCurrentProcess().MainWindowHandle, false); }
+                                        try { EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false); }
                                         catch { }
                                     }
                                     ShowMessage(message);

@@ -17,7 +17,7 @@ namespace Licensing
                 {
                     try
                     {
-                        if (Ureh1LccJu == null)
+                        if (ActiveLicenses == null)
                         {
                             BinaryReader binaryReader = new BinaryReader(Type.GetTypeFromHandle(ResourceLocator.HandleTable.e53w34m968awCm9P85taUZe(33554441)).Assembly.GetManifestResourceStream(StringResources.CryptoHelpers.v0kIkNYqPh(12662)));
                             binaryReader.BaseStream.Position = 0L;
@@ -36,18 +36,18 @@ namespace Licensing
                             memoryStream.Close();
                             cryptoStream.Close();
                             binaryReader.Close();
-                            Ureh1LccJu = new LicenseSet(1024);
+                            ActiveLicenses = new LicenseSet(1024);
                             int position = 0;
-                            Ureh1LccJu.pyYy9gnnhL = new LicenseEntry(IQtuxiQcPF(ref position, array2));
-                            Ureh1LccJu.jmsyA6BWXW = new LicenseEntry(IQtuxiQcPF(ref position, array2));
+                            ActiveLicenses.pyYy9gnnhL = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
+                            ActiveLicenses.jmsyA6BWXW = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
                             if (position < array2.Length - 1)
                             {
-                                Ureh1LccJu.OAmywTN95m = new LicenseEntry(IQtuxiQcPF(ref position, array2));
-                                Ureh1LccJu.gqLymsV16G = new LicenseEntry(IQtuxiQcPF(ref position, array2));
-                                Ureh1LccJu.FdaydunOrb = new LicenseEntry(IQtuxiQcPF(ref position, array2));
-                                Ureh1LccJu.dL5yDIvGPF = new LicenseEntry(IQtuxiQcPF(ref position, array2));
-                                Ureh1LccJu.DgJyovmxnC = new LicenseEntry(IQtuxiQcPF(ref position, array2));
-                                Ureh1LccJu.sstyBNiUeM = new LicenseEntry(IQtuxiQcPF(ref position, array2));
+                                ActiveLicenses.OAmywTN95m = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
+                                ActiveLicenses.gqLymsV16G = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
+                                ActiveLicenses.FdaydunOrb = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
+                                ActiveLicenses.dL5yDIvGPF = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
+                                ActiveLicenses.DgJyovmxnC = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
+                                ActiveLicenses.sstyBNiUeM = new LicenseEntry(ReadLengthPrefixed(ref position, array2));
                             }
                         }
                     }
@@ -64,7 +64,7 @@ namespace Licensing
                     byte[] publicKeyToken = binaryReader2.ReadBytes(binaryReader2.ReadInt32());
                     byte[] signatureBlob = binaryReader2.ReadBytes((int)(input.Length - (4 + publicKeyToken.Length)));
                     binaryReader2.Close();
-                    if (Ru2XYZiwcd(Ureh1LccJu, signatureBlob, publicKeyToken))
+                    if (VerifySignature(ActiveLicenses, signatureBlob, publicKeyToken))
                     {
                         return true;
                     }
