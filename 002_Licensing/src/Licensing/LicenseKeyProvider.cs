@@ -79,7 +79,7 @@ namespace Licensing
         private static string LicenseOwner;
         private static string LicenseEmail;
         private static string LicenseSerial;
-        private static bool IsTrial;
+        internal static bool IsTrial;
         private static bool IsExpired;
         private static object StateLock;
         private static bool IsValidated;
