@@ -55,10 +55,12 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadStopsAtALibraryWithoutAnAddin()
+        public void LoadSkipsALibraryWithoutAnAddin()
         {
             CopyIn("xunit.assert.dll", "WDEPro.Addin.Assert.dll");
-            Assert.ThrowsAny<ArgumentNullException>(() => AddinLoader.Load(folder));
+            CopyIn("WDEPro.Addin.LineStats.dll", "WDEPro.Addin.LineStats.dll");
+            AddinLoader.Load(folder);
+            Assert.Equal("LineStats: counts lines and words", AddinLoader.LoadedAddins.Single().ToString());
         }
 
         [Fact]

@@ -32,8 +32,9 @@ namespace WDEPro.Addin.Common.Model
                 Assembly a = Assembly.LoadFrom(fi.FullName);
                 var types  = a.GetTypes();
                 // Only the first CommonAddin type in each library is created. A library without
-                // one passes null to CreateInstance, which throws and ends the load.
+                // one is skipped.
                 var type = types.Where(t => commonAddinType.IsAssignableFrom(t)).FirstOrDefault();
+                if (type == null) continue;
                 CommonAddin commonAddin = Activator.CreateInstance(type) as CommonAddin;
                 loadedAddins.Add(commonAddin);
             }
